@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Data asset holding an icon, a title and text sections.
+/// </summary>
+public class Readme : ScriptableObject
+{
+    public Texture2D icon;
+    public string title;
+    public Section[] sections;
+    public bool loadedLayout;
+
+    [Serializable]
+    public class Section
+    {
+        /// <summary>
+        /// A single line declares all four text fields of a section.
+        /// </summary>
+        public string heading, text, linkText, url;
+    }
+}
