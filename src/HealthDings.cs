@@ -13,6 +13,7 @@ public class HealthDings : MonoBehaviour
 
     public static HealthDings Instance;
     private float timeTillMainMenu = 7f;
+    private float _healthToLose = 0f;
     public GameObject WinScreen;
     
     // Start is called before the first frame update
@@ -25,9 +26,10 @@ public class HealthDings : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The cast truncates per frame; at 10 per second, any frame shorter than 0.1 seconds
-        // drains nothing.
-        CurrentHealth -= (int)(LostHealthPerSecond*Time.deltaTime);
+        // Only whole points leave CurrentHealth; the fraction is kept for the next frames.
+        _healthToLose += LostHealthPerSecond*Time.deltaTime;
+        CurrentHealth -= (int)_healthToLose;
+        _healthToLose -= (int)_healthToLose;
         if(CurrentHealth<=0)
         {
             GameLost();

@@ -22,6 +22,7 @@ public class RhythmInput : MonoBehaviour
 
     private void CastButton(ControllerKey key)
     {
+        NoteSpwaner.Instance.HitNote(key);
     }
 
 }
