@@ -160,6 +160,7 @@ public static class Game
         health.GameOverSCreen = _gameOverScreen;
         health.WinScreen = _winScreen;
 
+        new GameObject("RhythmInput").AddComponent<RhythmInput>();
         var note = new GameObject("Note", prefab: true);
         note.AddComponent<Note>();
         note.AddComponent<Renderer>();
@@ -168,7 +169,6 @@ public static class Game
         _spawner.Note = note;
         _spawner._notes = new List<Note>();
 
-        new GameObject("RhythmInput").AddComponent<RhythmInput>();
         Rocket = Place("Rocket", 0, 0, 0);
         Rocket.tag = "Player";
         Rocket.AddComponent<RocketSenpai>();
