@@ -44,7 +44,7 @@ namespace UnityEngine
                 Step();
             }
             Send("Update");
-            Send(null);
+            Send(null); // Start for what this frame's Updates made
             foreach (var doomed in _doomed.Where(d => d.at <= Now + 1e-9).ToList())
             {
                 _doomed.Remove(doomed);
