@@ -40,10 +40,8 @@ public class RocketSenpai : MonoBehaviour
         if(Input.GetKey(KeyCode.DownArrow)){
             moveVector.y = -yRange;
         }
-        // These axis reads overwrite the arrow-key values above, so xRange and yRange never take
-        // effect.
-        moveVector.x = Input.GetAxis("Horizontal");
-        moveVector.y = Input.GetAxis("Vertical");
+        moveVector.x = Input.GetAxis("Horizontal") * xRange;
+        moveVector.y = Input.GetAxis("Vertical") * yRange;
         
         reposition(moveVector.x, moveVector.y);
 

@@ -169,12 +169,12 @@ public class GameTests
     }
 
     [Fact]
-    public void Rocket_MovesWithTheArrows_UpTo1UnitFromItsStart()
+    public void Rocket_MovesWithTheArrows_WithinItsRangesFromItsStart()
     {
         Play(3f, new Press(1, "RightArrow", 2), new Press(1, "UpArrow", 2));
         var position = Game.Rocket.transform.position;
-        Assert.InRange(position.x, 0.85f, 1.15f);
-        Assert.InRange(position.y, 0.85f, 1.15f);
+        Assert.InRange(position.x, 0.5f - 0.15f, 0.5f + 0.15f);
+        Assert.InRange(position.y, 0.3f - 0.15f, 0.3f + 0.15f);
         Play(5f);
         Assert.InRange(Game.Rocket.transform.position.x, -0.15f, 0.15f);
     }
