@@ -49,7 +49,7 @@ public class NoteSpwaner : MonoBehaviour
     private void Awake()
     {
         // Set in Awake so other scripts can reach it from their Start.
-        NoteSpwaner.Instance = this;
+        Instance = this;
     }
 
     void Start()
@@ -121,7 +121,7 @@ public class NoteSpwaner : MonoBehaviour
         {
             return;
         }
-        Note note = _notes.First<Note>();
+        Note note = _notes.First();
         if (note.Key != key)
         {
             return;
